@@ -24,7 +24,7 @@ namespace STLCompress
                 // tangential prediction may read it.
                 AcosHelper.loadTable();
                 MeshDecompressorEdgebreaker edgebreaker = new MeshDecompressorEdgebreaker {
-                    PredictionFlavour = MeshDecompressorEdgebreaker.predictionFlavour.parallelogramAndTangential,
+                    PredictionFlavour = MeshDecompressorEdgebreaker.predictionFlavour.Freelence,
                     FileName = args[0]
                 };
                 edgebreaker.Execute();

@@ -95,7 +95,7 @@ namespace STLCompress
                 numOfComponents++;
                 // Stops once the symbols written cover the triangle count less one start triangle
                 // per component; the first triangle of each component gets no symbol.
-                if (lastTriangle >= U.Length - numOfComponents - 1) break;
+                if (lastTriangle >= U.Length - numOfComponents) break;
 
                 // Picks the first triangle still unvisited as the next component's start; c is its
                 // first corner.
@@ -673,6 +673,7 @@ namespace STLCompress
                 // U above 1 marks an S triangle met again, so the pair (S position, current
                 // position) is stored as a handle, offset by components and invisible triangles as
                 // the decoder counts them.
+                // Both sides are checked: a triangle between two S triangles records two handles.
                 if (right(c) != -1)
                     if (U[tri(right(c))] > 1)//right triangle is S
                     {
@@ -681,16 +682,20 @@ namespace STLCompress
                         // (5+0+0)*3+1 = 16.
                         handles.AddLast((lastTriangle + numOfComponents + invisibleTriangles) * 3 + 1);
                     }
-                    else if (left(c) != -1)
-                        if (U[tri(left(c))] > 1)//left triangle is S
-                        {
-                            handles.AddLast(U[tri(left(c))] + 3 * numOfComponents);
-                            handles.AddLast((lastTriangle + numOfComponents + invisibleTriangles) * 3 + 2);
-                        }
+                if (left(c) != -1)
+                    if (U[tri(left(c))] > 1)//left triangle is S
+                    {
+                        handles.AddLast(U[tri(left(c))] + 3 * numOfComponents);
+                        handles.AddLast((lastTriangle + numOfComponents + invisibleTriangles) * 3 + 2);
+                    }
 
                 //notify new vertex
                 if (M[V[c]] <= 0)
+                {
                     compressNewVector(c);
+                    // A vertex reached by a hole walk is coded once, at its first visit.
+                    if (M[V[c]] == -2) M[V[c]] = c + 1;
+                }
 
 
                 //C event
@@ -714,8 +719,9 @@ namespace STLCompress
                     CLERS[lastTriangle - 1] = 4;
 
                     SEvent(c);
-                    M[V[c]] = c + 1;
                     markHole(c);
+                    // Set after the hole walk, which marks the tip -2 as well.
+                    M[V[c]] = c + 1;
 
                     //move to next triangle
                     c = right(c);
@@ -827,7 +833,8 @@ namespace STLCompress
 
                 c = prev(c);
 
-                // -2 means reached by a hole walk, which stops later S events on these vertices.
+                // -2 means reached by a hole walk, which stops later S events on these vertices;
+                // the first visit as a tip codes the vertex and makes M positive.
                 M[V[c]] = -2;//mark visited
                 perimeter++;
             }

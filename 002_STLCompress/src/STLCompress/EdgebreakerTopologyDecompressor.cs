@@ -84,13 +84,15 @@ namespace STLCompress
             }
 
             initTopology();
+            // Every component is started, also a one-triangle component that has no symbols.
+            int components = numOfComponents;
             numOfComponents = 0;
 
             do
             {
                 startTopologyDecompression();
                 numOfComponents++;
-            } while (lastCLERS < CLERS.Length);
+            } while (numOfComponents < components);
         }
 
         private static int[] readInt32Array(BinaryReader br)

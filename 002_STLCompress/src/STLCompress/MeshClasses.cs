@@ -36,7 +36,7 @@ namespace STLCompress
         /// Only typeOfCell 0 allocates triangle storage. For any other value cellArray stays null,
         /// AddTriangle throws, and GetMesh hands out null triangles.
         /// </summary>
-        public DataSet(int numberOfVertices, int numberOfCells, int typeOfCell)
+        public DataSet(int numberOfVertices, int numberOfCells, int typeOfCell = 0)
         {
             this.numberOfVertices = numberOfVertices;
             this.numberOfCells = numberOfCells;

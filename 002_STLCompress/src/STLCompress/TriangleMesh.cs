@@ -268,7 +268,7 @@ namespace STLCompress
                 int cornerIndex = 3 * i;
                 e = this.processEdge(dictionary, e, cornerIndex);
                 // Each vertex keeps the last corner that refers to it. A vertex used by no
-                // triangle keeps 0.
+                // triangle keeps 0 and is left alone by RemoveComplexVertices.
                 incidentCorner[t.V3] = cornerIndex;
 
                 e = new Edge(t.V2, t.V3);
@@ -339,7 +339,7 @@ namespace STLCompress
                 int[] fndNbs = this.VF(i);
                 // The corner table reaches only one fan. Fewer triangles than reference the vertex
                 // means it has more than one fan.
-                if (fndNbs.Length != incidentTriangles[i].Count)
+                if (incidentTriangles[i].Count > 0 && fndNbs.Length != incidentTriangles[i].Count)
                 {
                     // New vertices get indexes after the existing points and after any copies
                     // already made, for example 100 points and 2 copies give 102.
@@ -358,6 +358,8 @@ namespace STLCompress
                     newPointsArr[points.Length + i] = newPoints[i];
                 }
                 points = newPointsArr;
+                // The split vertices need their own incident corners.
+                this.initCornerTable();
             }
         }
 
