@@ -26,8 +26,7 @@ namespace CompressImg
             //关闭数据流
             image.Dispose();
             dataimage.Dispose();
-            // Closes the shared Jpg stream, so the same Jpg cannot feed a second GIF, PNG or PBM
-            // save or the preview.
+            // Closes this picture's stream; Jpg writes the next one into a new stream.
             jpg.pic.Close();
             jpg.pic.Dispose();
         }

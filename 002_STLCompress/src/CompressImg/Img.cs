@@ -91,6 +91,8 @@ namespace CompressImg
             size(image, inputPath, width, height);
             //计算缩放大小   
             image.Mutate(ctx => ctx.Resize(ver_width, ver_height).Rotate(rotate));
+            // The converters keep the rotated size.
+            ver_width = image.Width; ver_height = image.Height;
             return image;
         }
 
@@ -104,9 +106,9 @@ namespace CompressImg
             switch (x)
             {
                 case "右边距":
-                    // Subtracts only half the text width, so the text ends half its width past the
-                    // margin line: ver_width 800, margin 10, text 100 wide gives x 740.
-                    xpos = ver_width - xpos - Convert.ToInt32(size.Width) / 2;
+                    // The full text width is subtracted, so the text ends at the margin line:
+                    // ver_width 800, margin 10, text 100 wide gives x 690.
+                    xpos = ver_width - xpos - Convert.ToInt32(size.Width);
                     break;
                 case "水平居中":
                     xpos = ver_width / 2 - Convert.ToInt32(size.Width) / 2;
@@ -117,8 +119,8 @@ namespace CompressImg
             switch (y)
             {
                 case "下边距":
-                    // Same half-height rule as the horizontal case.
-                    ypos = ver_height - ypos - Convert.ToInt32(size.Height) / 2;
+                    // Same full-height rule as the horizontal case.
+                    ypos = ver_height - ypos - Convert.ToInt32(size.Height);
                     break;
                 case "垂直居中":
                     ypos = ver_height / 2 - Convert.ToInt32(size.Height) / 2;
@@ -149,6 +151,8 @@ namespace CompressImg
             PointF pos = position(txt, font, xpos, ypos, x, y);
             //计算缩放大小   
             image.Mutate(ctx => ctx.Resize(ver_width, ver_height).Rotate(rotate).DrawText(txt, font, fontcolor, pos));
+            // The converters keep the rotated size.
+            ver_width = image.Width; ver_height = image.Height;
             return image;
         }
 
@@ -159,7 +163,7 @@ namespace CompressImg
             switch (x)
             {
                 case "右边距":
-                    // Unlike text, the full watermark width is subtracted: ver_width 800, margin
+                    // As for text, the full watermark width is subtracted: ver_width 800, margin
                     // 10, mark 120 gives x 670.
                     xpos = ver_width - xpos - watermarkWidth;
                     break;
@@ -202,6 +206,8 @@ namespace CompressImg
             Point pos = position(waterxpos, waterypos, waterx, watery, watermarkImage.Width, watermarkImage.Height);
             //计算缩放大小   
             image.Mutate(ctx => ctx.Resize(ver_width, ver_height).Rotate(rotate).DrawImage(watermarkImage, pos, waterimgtrans));
+            // The converters keep the rotated size.
+            ver_width = image.Width; ver_height = image.Height;
             return image;
         }
         //绘制文字，图片
@@ -222,6 +228,8 @@ namespace CompressImg
             PointF pos = position(txt, font, xpos, ypos, x, y);
             //计算缩放大小   
             image.Mutate(ctx => ctx.Resize(ver_width, ver_height).Rotate(rotate).DrawText(txt, font, fontcolor, pos).DrawImage(watermarkImage, waterpos, waterimgtrans));
+            // The converters keep the rotated size.
+            ver_width = image.Width; ver_height = image.Height;
             return image;
         }
 

@@ -21,7 +21,7 @@ namespace CompressImg
         public Img img;
         /// <summary>
         /// Holds the encoded JPEG for the cache path; Gif, Png, Pbm and the preview form read from
-        /// it, and the non-JPEG savers close it.
+        /// it, and the non-JPEG savers close it. Each cached picture gets a fresh stream.
         /// </summary>
         public MemoryStream pic = new MemoryStream();
 
@@ -46,14 +46,15 @@ namespace CompressImg
                 dataimage.Metadata.XmpProfile = null;
                 dataimage.Metadata.IccProfile = null;
                 dataimage.Metadata.IptcProfile = null;
-                dataimage.Metadata.CicpProfile = null;
             }
             //重新保存dataimg
             if (outputPath.Equals("Cachefile.webp"))
             {
-                // The name Cachefile.webp is a marker rather than a file: output goes into pic as
-                // JPEG for the other formats and the preview to read.
+                // The name Cachefile.webp is a marker rather than a file: output goes into a fresh
+                // pic as JPEG, rewound for the other formats and the preview to read.
+                pic = new MemoryStream();
                 dataimage.Save(pic, new JpegEncoder() { Quality = quality });
+                pic.Position = 0;
             }
             else {
                 dataimage.Save(outputPath, new JpegEncoder() { Quality = quality });

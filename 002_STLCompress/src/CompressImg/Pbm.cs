@@ -26,8 +26,7 @@ namespace CompressImg
             image.Dispose();
             dataimage.Dispose();
             jpg.pic.Close();
-            // The shared stream is unusable after this, so one Jpg cache feeds only one
-            // conversion.
+            // Jpg writes the next picture into a new stream.
             jpg.pic.Dispose();
         }
 

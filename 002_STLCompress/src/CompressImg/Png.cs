@@ -26,11 +26,11 @@ namespace CompressImg
                 Image dataimage = img.getCacheInfo(image, inputPath);
 
                 //重新保存dataimg
-                dataimage.Save(inputPath, new PngEncoder() { CompressionLevel= PngCompressionLevel.BestCompression });
+                dataimage.Save(outputPath, new PngEncoder() { CompressionLevel= PngCompressionLevel.BestCompression });
                 image.Dispose();
                 dataimage.Dispose();
                 jpg.pic.Close();
-                // Closes the shared stream; pic cannot be read again afterwards.
+                // Closes this picture's stream; Jpg writes the next one into a new stream.
                 jpg.pic.Dispose();
             }
         }

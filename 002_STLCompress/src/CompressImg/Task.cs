@@ -172,7 +172,10 @@ namespace CompressImg
         /// 是否重命名
         /// </summary>
         public bool filenameflag = false;
-        public int start = 0;
+        /// <summary>
+        /// 起始编号: numbering starts here
+        /// </summary>
+        public int start { get { return namenum; } set { namenum = value; } }
         /// <summary>
         /// 步长
         /// </summary>
@@ -199,7 +202,7 @@ namespace CompressImg
         /// 大小写转换 1大写 0小写
         /// </summary>
         public int flag = -1;
-        public bool Metaflag = false;
+        public bool Metaflag { get { return jpg.Metaflag; } set { jpg.Metaflag = value; } }
         #endregion
         #region 等待功能
         /// <summary>
@@ -455,11 +458,11 @@ namespace CompressImg
         /// <param name="filePath"></param>
         public void saveimg(string filePath, Font font)
         {
-            // The file is skipped when over is false and the target already exists. JPEG sources
-            // are written straight to the target; all others go to cacheFile first and are then
-            // converted by save.
+            // The file is skipped when over is false and the target already exists. JPEG output
+            // is written straight to the target; all other formats go to cacheFile first and are
+            // then converted by save.
             bool overflag = false;
-            // Must run first: it fills saveResult with the target path and the source extension
+            // Must run first: it fills saveResult with the target path and the output extension
             // tested below.
             filename(filePath);
             if (!over)
@@ -479,8 +482,8 @@ namespace CompressImg
                 // cacheFile is a relative name, so it resolves against the working directory, and
                 // every non-JPEG picture reuses that same file.
                 string writeFile = cacheFile;
-                // The test uses the source extension, not the target one, and compares
-                // case-sensitively, so ".JPG" goes through cacheFile.
+                // The test uses the output extension and compares case-sensitively, so ".JPG"
+                // goes through cacheFile.
                 if (saveResult.ext.Equals(".jpg") || saveResult.ext.Equals(".jpeg"))
                 {
                     writeFile = saveResult.filename;
@@ -651,7 +654,7 @@ namespace CompressImg
         /// <param name="filePath"></param>
         private void filename(string filePath)
         {
-            // Builds the target path from filePath, creates its folder and stores path and source
+            // Builds the target path from filePath, creates its folder and stores path and output
             // extension in saveResult.
             string newFileName = "";
 
@@ -659,6 +662,8 @@ namespace CompressImg
             string filename = Path.GetFileName(filePath);
             //扩展名
             string fileext = Path.GetExtension(filePath);
+            // 输出格式: the chosen one, or the source's own when the format is kept
+            string toext = extension.Length == 0 ? fileext : extension;
             //文件拷贝目标路径
             string toPath = filePath.Replace(inputpath, outputpath);
             //元文件名
@@ -668,7 +673,7 @@ namespace CompressImg
             // and skips both numbering and case conversion.
             if (filenamenoext.Equals(remove))
             {
-                newFileName = remove + extension;
+                newFileName = remove + toext;
             }
             else
             {
@@ -677,15 +682,15 @@ namespace CompressImg
                     // With namenum 7, num 3, beforeadd '0' and extension ".png" this gives
                     // "007.png".
                     newFileName = (namenum).ToString().PadLeft(num, beforeadd)
-                       + extension;
-                    // namenum is not reset by run, so numbering carries on across runs of the same
-                    // Task.
+                       + toext;
+                    // namenum starts at start and is not reset by run, so numbering carries on
+                    // across runs of the same Task.
                     namenum += step;
                 }
                 else
                 {
                     String fileNameNoExt = Path.GetFileNameWithoutExtension(filePath);
-                    newFileName = fileNameNoExt + extension;
+                    newFileName = fileNameNoExt + toext;
                 }
                 //大小写转换
                 if (flag == 1)
@@ -696,12 +701,6 @@ namespace CompressImg
                 {
                     newFileName = newFileName.ToLower();
                 }
-                else
-                {
-                    // Any other flag value throws away the name built above and keeps the source
-                    // file name unchanged.
-                    newFileName = filename;
-                }
 
             }
             //文件拷贝目标路径
@@ -710,20 +709,16 @@ namespace CompressImg
             // repeat for every file.
             DirectoryInfo createDir = System.IO.Directory.CreateDirectory(toPath);
             toPath = toPath + newFileName;
-            saveResult.ext = fileext;
+            saveResult.ext = toext;
             saveResult.filename = toPath;
         }
 
 
         private void save(string filePath, string tofile, string ext)
         {
-            if (extension.Length == 0)
-            {
-                extension = ext;
-            }
-            // Each converter reads cacheFile through the shared jpg; an extension outside these
-            // five cases leaves tofile unwritten.
-            switch (extension)
+            // Each converter reads cacheFile through the shared jpg; ext is this picture's output
+            // format, and one outside these five cases leaves tofile unwritten.
+            switch (ext)
             {
                 case ".webp":
                     webp.Save(jpg, cacheFile, tofile);

@@ -15,8 +15,8 @@ namespace CompressImg
         }
 
         /// <summary>
-        /// Disposes both images and closes jpg.pic, so jpg needs a new stream before the next
-        /// conversion.
+        /// Disposes both images and closes jpg.pic; Jpg writes the next picture into a new
+        /// stream.
         /// </summary>
         private void imgsave(Jpg jpg, Image image, Image dataimage, string outputPath)
         {
