@@ -61,7 +61,7 @@ namespace CompressImg.Tests
         }
 
         [Theory]
-        [InlineData("", new[] { "a.jpg", "b.png", "c.gif", "d.bmp", "e.png" }, new[] { "JPEG", "PNG", "GIF", "BMP", "PNG" })]
+        [InlineData("", new[] { "a.jpg", "b.png", "c.gif", "d.bmp", "e.png", "D.JPG" }, new[] { "JPEG", "PNG", "GIF", "BMP", "PNG", "JPEG" })]
         [InlineData(".jpg", new[] { "a.jpg", "b.png", "c.jpg" }, new[] { "JPEG", "JPEG", "JPEG" })]
         [InlineData(".png", new[] { "a.png", "b.jpg", "c.gif" }, new[] { "PNG", "PNG", "PNG" })]
         [InlineData(".gif", new[] { "a.gif", "b.jpg", "c.png" }, new[] { "GIF", "GIF", "GIF" })]
@@ -106,10 +106,14 @@ namespace CompressImg.Tests
             Assert.Equal((300, 400, format), Read(Path.Combine(output, "a" + extension)));
         }
 
-        [Fact]
-        public void TextWatermarkEndsAtTheRightAndBottomMargins()
+        [Theory]
+        [InlineData(0)]
+        [InlineData(90)]
+        public void TextWatermarkEndsAtTheRightAndBottomMargins(int rotate)
         {
             Task task = NewTask();
+            task.rotateflag = rotate != 0;
+            task.rotate = rotate;
             task.extension = ".png";
             task.watertxt = "WWWW";
             task.fontcolor = Color.White;
@@ -120,37 +124,45 @@ namespace CompressImg.Tests
 
             using (Image<Rgba32> result = Image.Load<Rgba32>(Path.Combine(output, "a.png")))
             {
-                int lit = 0, outside = 0;
-                for (int y = 0; y < 300; y++)
-                    for (int x = 0; x < 400; x++)
+                int lit = 0, outside = 0, w = result.Width, h = result.Height;
+                for (int y = 0; y < h; y++)
+                    for (int x = 0; x < w; x++)
                         if (result[x, y].R > 60)
                         {
                             lit++;
-                            if (x >= 390 || y >= 290 || x < 200 || y < 200) outside++;
+                            if (x >= w - 10 || y >= h - 10 || x < w - 200 || y < h - 100) outside++;
                         }
                 Assert.True(lit > 500, $"{lit} pixels drawn");
                 Assert.Equal(0, outside);
             }
         }
 
-        [Fact]
-        public void PictureWatermarkIsDrawnAtItsPlace()
+        /// <summary>
+        /// The mark's left edge lands at left: 10 from the left, or 10 from the right of the picture
+        /// as it is written, 300 wide once rotated.
+        /// </summary>
+        [Theory]
+        [InlineData(0, 100, 80, "左边距", 10)]
+        [InlineData(90, 400, 300, "右边距", 274)]
+        public void PictureWatermarkIsDrawnAtItsPlace(int rotate, int width, int height, string x, int left)
         {
             Task task = NewTask();
+            task.rotateflag = rotate != 0;
+            task.rotate = rotate;
             task.extension = ".png";
-            task.waterimgx = "左边距";
+            task.waterimgx = x;
             task.waterimgxpos = 10;
             task.waterimgy = "上边距";
             task.waterimgypos = 20;
             using (Image mark = new Image<Rgba32>(16, 16, new Rgba32(255, 255, 255)))
             {
-                task.saveimg(Picture("a.png", 100, 80, new Rgba32(0, 0, 0)), mark);
+                task.saveimg(Picture("a.png", width, height, new Rgba32(0, 0, 0)), mark);
             }
             using (Image<Rgba32> result = Image.Load<Rgba32>(Path.Combine(output, "a.png")))
             {
                 // The picture passes through JPEG on its way to PNG, so edges blur a little.
-                Assert.All(new[] { result[12, 22], result[23, 33] }, p => Assert.True(p.R > 200));
-                Assert.All(new[] { result[6, 20], result[30, 40], result[60, 20] }, p => Assert.True(p.R < 40));
+                Assert.All(new[] { result[left + 2, 22], result[left + 13, 33] }, p => Assert.True(p.R > 200));
+                Assert.All(new[] { result[left - 4, 20], result[left + 20, 40], result[left + 8, 44] }, p => Assert.True(p.R < 40));
             }
         }
 

@@ -147,12 +147,12 @@ namespace CompressImg
         public Image getInfo(Image image, string inputPath, int width, int height, int rotate, string txt, Font font, Color fontcolor, int xpos, int ypos, string x, string y)
         {
             size(image, inputPath, width, height);
-            // Text is drawn after Rotate but placed against the unrotated size.
-            PointF pos = position(txt, font, xpos, ypos, x, y);
             //计算缩放大小   
-            image.Mutate(ctx => ctx.Resize(ver_width, ver_height).Rotate(rotate).DrawText(txt, font, fontcolor, pos));
-            // The converters keep the rotated size.
+            image.Mutate(ctx => ctx.Resize(ver_width, ver_height).Rotate(rotate));
+            // The text is placed and the converters keep the rotated size.
             ver_width = image.Width; ver_height = image.Height;
+            PointF pos = position(txt, font, xpos, ypos, x, y);
+            image.Mutate(ctx => ctx.DrawText(txt, font, fontcolor, pos));
             return image;
         }
 
@@ -203,11 +203,12 @@ namespace CompressImg
         public Image getInfo(Image image, string inputPath, int width, int height, int rotate, Image watermarkImage, int waterxpos, int waterypos, string waterx, string watery, Single waterimgtrans)
         {
             size(image, inputPath, width, height);
-            Point pos = position(waterxpos, waterypos, waterx, watery, watermarkImage.Width, watermarkImage.Height);
             //计算缩放大小   
-            image.Mutate(ctx => ctx.Resize(ver_width, ver_height).Rotate(rotate).DrawImage(watermarkImage, pos, waterimgtrans));
-            // The converters keep the rotated size.
+            image.Mutate(ctx => ctx.Resize(ver_width, ver_height).Rotate(rotate));
+            // The mark is placed and the converters keep the rotated size.
             ver_width = image.Width; ver_height = image.Height;
+            Point pos = position(waterxpos, waterypos, waterx, watery, watermarkImage.Width, watermarkImage.Height);
+            image.Mutate(ctx => ctx.DrawImage(watermarkImage, pos, waterimgtrans));
             return image;
         }
         //绘制文字，图片
@@ -224,12 +225,13 @@ namespace CompressImg
         public Image getInfo(Image image, string inputPath, int width, int height, int rotate, string txt, Font font, Color fontcolor, int xpos, int ypos, string x, string y, Image watermarkImage, int waterxpos, int waterypos, string waterx, string watery, Single waterimgtrans)
         {
             size(image, inputPath, width, height);
+            //计算缩放大小   
+            image.Mutate(ctx => ctx.Resize(ver_width, ver_height).Rotate(rotate));
+            // The marks are placed and the converters keep the rotated size.
+            ver_width = image.Width; ver_height = image.Height;
             Point waterpos = position(waterxpos, waterypos, waterx, watery, watermarkImage.Width, watermarkImage.Height);
             PointF pos = position(txt, font, xpos, ypos, x, y);
-            //计算缩放大小   
-            image.Mutate(ctx => ctx.Resize(ver_width, ver_height).Rotate(rotate).DrawText(txt, font, fontcolor, pos).DrawImage(watermarkImage, waterpos, waterimgtrans));
-            // The converters keep the rotated size.
-            ver_width = image.Width; ver_height = image.Height;
+            image.Mutate(ctx => ctx.DrawText(txt, font, fontcolor, pos).DrawImage(watermarkImage, waterpos, waterimgtrans));
             return image;
         }
 

@@ -482,8 +482,7 @@ namespace CompressImg
                 // cacheFile is a relative name, so it resolves against the working directory, and
                 // every non-JPEG picture reuses that same file.
                 string writeFile = cacheFile;
-                // The test uses the output extension and compares case-sensitively, so ".JPG"
-                // goes through cacheFile.
+                // The test uses the output extension, which filename() stores lower-cased.
                 if (saveResult.ext.Equals(".jpg") || saveResult.ext.Equals(".jpeg"))
                 {
                     writeFile = saveResult.filename;
@@ -655,7 +654,7 @@ namespace CompressImg
         private void filename(string filePath)
         {
             // Builds the target path from filePath, creates its folder and stores path and output
-            // extension in saveResult.
+            // extension, lower-cased for the format tests, in saveResult.
             string newFileName = "";
 
             //获取文件名
@@ -709,7 +708,7 @@ namespace CompressImg
             // repeat for every file.
             DirectoryInfo createDir = System.IO.Directory.CreateDirectory(toPath);
             toPath = toPath + newFileName;
-            saveResult.ext = toext;
+            saveResult.ext = toext.ToLower();
             saveResult.filename = toPath;
         }
 
