@@ -2,6 +2,7 @@ using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Metadata.Profiles.Exif;
 using SixLabors.ImageSharp.PixelFormats;
 using SixLabors.ImageSharp.Processing;
+using System.Windows.Forms;
 using Xunit;
 using Color = SixLabors.ImageSharp.Color;
 using Font = SixLabors.Fonts.Font;
@@ -67,7 +68,7 @@ namespace CompressImg.Tests
         [InlineData(".gif", new[] { "a.gif", "b.jpg", "c.png" }, new[] { "GIF", "GIF", "GIF" })]
         [InlineData(".bmp", new[] { "a.bmp", "b.jpg", "c.png" }, new[] { "BMP", "BMP", "BMP" })]
         [InlineData(".tiff", new[] { "a.png", "b.jpg", "c.png" }, new[] { "TIFF", "TIFF", "TIFF" })]
-        [InlineData(".webp", new[] { "a.png", "b.jpg", "c.png" }, new[] { "JPEG", "JPEG", "JPEG" })]
+        [InlineData(".webp", new[] { "a.png", "b.jpg", "c.png" }, new[] { "Webp", "Webp", "Webp" })]
         public void EachOutputFormatWritesEveryPictureOfABatch(string extension, string[] sources, string[] formats)
         {
             Task task = NewTask();
@@ -134,6 +135,38 @@ namespace CompressImg.Tests
                         }
                 Assert.True(lit > 500, $"{lit} pixels drawn");
                 Assert.Equal(0, outside);
+            }
+        }
+
+        /// <summary>
+        /// A run as the window starts it, with the text font given by its family name; stop ends
+        /// it after the first picture, before the end dialog.
+        /// </summary>
+        [Fact]
+        public void RunDrawsTextInAFontGivenByFamilyName()
+        {
+            Task task = NewTask();
+            task.filelist = new System.Collections.ArrayList();
+            task.textBox1 = new TextBox { Text = output };
+            task.textBox2 = new TextBox { Text = input };
+            task.label23 = new Label();
+            task.checkBox4 = new CheckBox();
+            task.progressBar = new ProgressBar();
+            task.stop = true;
+            task.extension = ".png";
+            task.watertxtflag = true;
+            task.watertxt = "WWWW";
+            task.fontname = "DejaVu Sans";
+            task.fontsize = 40;
+            Picture("a.png", 400, 300, new Rgba32(0, 0, 0));
+            task.run();
+            using (Image<Rgba32> result = Image.Load<Rgba32>(Path.Combine(output, "a.png")))
+            {
+                int lit = 0;
+                for (int y = 0; y < result.Height; y++)
+                    for (int x = 0; x < result.Width; x++)
+                        if (result[x, y].R > 60) lit++;
+                Assert.True(lit > 500, $"{lit} pixels drawn");
             }
         }
 

@@ -24,7 +24,8 @@ namespace STLCompress.Tests
             StringBuilder ascii = new StringBuilder("solid octahedron\n");
             MemoryStream binary = new MemoryStream();
             BinaryWriter bw = new BinaryWriter(binary);
-            bw.Write(new byte[80]);
+            // A binary header may begin with "solid", as an ASCII file does.
+            bw.Write(Encoding.ASCII.GetBytes("solid octahedron".PadRight(80)));
             bw.Write((uint)t.Count);
             foreach (int[] tri in t)
             {
@@ -44,6 +45,22 @@ namespace STLCompress.Tests
             Meshes.AssertSame(p, t, ap, at, 0.001);
             var (bp, bt, _) = Meshes.RoundTrip("binary.stl", Convert.ToBase64String(binary.ToArray()), 0.001, binary: true);
             Meshes.AssertSame(p, t, bp, bt, 0.001);
+        }
+
+        [Fact]
+        public void MeshLoaderRejectsAFormatItHasNoReaderFor()
+        {
+            var (p, t) = Meshes.Octahedron();
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            string stl = Path.Combine(dir, "a.stl"), ply = Path.Combine(dir, "a.ply");
+            File.WriteAllText(stl, "solid a\n" + string.Concat(t.Select(x => "facet normal 0 0 0\nouter loop\n" +
+                string.Concat(x.Select(v => string.Format(CultureInfo.InvariantCulture, "vertex {0} {1} {2}\n", p[v][0], p[v][1], p[v][2]))) + "endloop\nendfacet\n")) + "endsolid a\n");
+            File.WriteAllText(ply, "ply\n");
+            MeshLoader loader = new MeshLoader { FileName = stl };
+            loader.Execute();
+            Assert.Equal(8, loader.Mesh.Triangles.Length);
+            loader.FileName = ply;
+            Assert.Throws<MveException>(() => loader.Execute());
         }
 
         [Fact]
@@ -99,6 +116,46 @@ namespace STLCompress.Tests
                     t.Add(new[] { p.Count - 3, p.Count - 2, p.Count - 1 });
                 }
                 AssertRoundTrip((p, t));
+            }
+        }
+
+        [Fact]
+        public void TopologyDecodesFromArraysAsFromTheStream()
+        {
+            var (p, t) = Meshes.Plate();
+            p.AddRange(new[] { new double[] { 20, 0, 0 }, new double[] { 21, 0, 0 }, new double[] { 20, 1, 0 } });
+            t.Add(new[] { p.Count - 3, p.Count - 2, p.Count - 1 });
+            MemoryStream ms = new MemoryStream();
+            new EdgebreakerCompressor { OutputStream = ms }.Run(t.Select(x => new Triangle(x[0], x[1], x[2])).ToArray(), p.Count);
+            ms.Position = 0;
+            Triangle[] fromStream = new EdgebreakerDecompressor { InputStream = ms }.Run(false);
+
+            ms.Position = 0;
+            BinaryReader br = new BinaryReader(ms);
+            int components = br.ReadInt32();
+            int[] Ints() => Enumerable.Range(0, br.ReadInt32()).Select(_ => br.ReadInt32()).ToArray();
+            int[] handles = Ints(), holes = Ints(), holeStarts = Ints();
+            char[] clers = new ArithCoder(ms).DecodeUnsigned().Select(s => (char)s).ToArray();
+            Assert.NotEmpty(handles);
+            Assert.Equal(fromStream, new EdgebreakerDecompressor().Run(clers, components, holes, holeStarts, handles));
+        }
+
+        [Fact]
+        public void KnownAnglesDecodeWithThePTheEncoderStored()
+        {
+            var (p, t) = Meshes.Sphere();
+            lock (Meshes.WorkingDirectory)
+            {
+                string old = Environment.CurrentDirectory;
+                Environment.CurrentDirectory = AppContext.BaseDirectory;
+                AcosHelper.loadTable();
+                Environment.CurrentDirectory = old;
+                string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "sphere.bin");
+                TriangleMesh mesh = new TriangleMesh { Points = p.Select(v => new Point3D(v[0], v[1], v[2])).ToArray(), Triangles = t.Select(x => new Triangle(x[0], x[1], x[2])).ToArray() };
+                new MeshCompressorEdgebreaker { PredictionFlavour = MeshCompressorEdgebreaker.predictionFlavour.KnownAngles, Delta = 0.001, Input = mesh, OutFileName = file }.Execute();
+                MeshDecompressorEdgebreaker decoder = new MeshDecompressorEdgebreaker { PredictionFlavour = MeshDecompressorEdgebreaker.predictionFlavour.KnownAngles, FileName = file };
+                decoder.Execute();
+                Meshes.AssertSame(p, t, decoder.Result.Points.Select(v => new[] { v.X, v.Y, v.Z }).ToList(), decoder.Result.Triangles.Select(x => new[] { x.V1, x.V2, x.V3 }).ToList(), 0.001);
             }
         }
 

@@ -8,6 +8,7 @@ using Color = SixLabors.ImageSharp.Color;
 using Font = SixLabors.Fonts.Font;
 using FontStyle = SixLabors.Fonts.FontStyle;
 using FontCollection = SixLabors.Fonts.FontCollection;
+using SystemFonts = SixLabors.Fonts.SystemFonts;
 
 namespace CompressImg
 {
@@ -252,7 +253,7 @@ namespace CompressImg
             if (t.watertxtflag)
             {
                 FontStyle style = (FontStyle)Enum.Parse(typeof(FontStyle), t.fontstyle);
-                font = new Font(new FontCollection().Add(t.fontname), t.fontsize, style);
+                font = new Font(File.Exists(t.fontname) ? new FontCollection().Add(t.fontname) : SystemFonts.Get(t.fontname), t.fontsize, style);
             }
             // The name Cachefile.webp puts the picture into jpg.pic, which Form2 shows.
             string cache = "Cachefile.webp";

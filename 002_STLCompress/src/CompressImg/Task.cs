@@ -10,6 +10,7 @@ using Font = SixLabors.Fonts.Font;
 using FontStyle = SixLabors.Fonts.FontStyle;
 using FontFamily = SixLabors.Fonts.FontFamily;
 using FontCollection = SixLabors.Fonts.FontCollection;
+using SystemFonts = SixLabors.Fonts.SystemFonts;
 
 namespace CompressImg
 {
@@ -325,17 +326,17 @@ namespace CompressImg
                         default:
                             break;
                     }
-                    // FontCollection.Add loads a font from a file path, so fontname is read as a
-                    // font file to load.
-                    FontFamily family = fonts.Add(this.fontname);
+                    // fontname is a font file to load, or else the name of an installed family.
+                    FontFamily family = File.Exists(this.fontname) ? fonts.Add(this.fontname) : SystemFonts.Get(this.fontname);
                     //创建字体
                     fontInfo = new Font(family, fontsize, fontstyle);
                 }
                 #endregion
+                i = 0;
                 for (int j = 0; j < filelist.Count; j++)
                 {
                     // The list is indexed by i, the shared processed count that also feeds the
-                    // progress bar; i goes back to 0 at the end of a run or on stop.
+                    // progress bar; i starts at 0 and goes back to 0 at the end of a run or on stop.
                     imgFile = filelist[i].ToString();
                     //当左右按钮都为真时
                     if (waterimgflag && watertxtflag)
@@ -370,11 +371,13 @@ namespace CompressImg
                     {
                         i = 0;
                         progressBar_Value(i);
+                        waterimgInfo?.Dispose();
                         return;
                     }
                 }
 
                 //循环结束后处理
+                waterimgInfo?.Dispose();
                 component_Enabled(button2, true);
                 component_Enabled(button5, true);
                 component_Enabled(button14, true);

@@ -17,7 +17,7 @@ namespace CompressImg
         /// </summary>
         private void imgsave(Jpg jpg, Image image,Image dataimage,string outputPath,int quality)
         {
-            dataimage.Save(outputPath, new SixLabors.ImageSharp.Formats.Jpeg.JpegEncoder
+            dataimage.Save(outputPath, new SixLabors.ImageSharp.Formats.Webp.WebpEncoder
             {
                 Quality = quality
             });

@@ -162,7 +162,8 @@ namespace STLCompress
         /// <returns>array of triangles describing decompressed and reconstructed mesh topology</returns>
         public Triangle[] Run(char[] clers, int numOfComponents, int[] holes, int[] holeStarts, int[] handles)
         {
-            topDecompr.InputStream = inputStream;
+            // The topology comes from the arguments, not from a stream.
+            topDecompr.InputStream = null;
             topCompr.progressEventHandler = this.progressEventHandler;
             topCompr.newVectorEventHandler = this.newVectorEventHandler;
             topCompr.C_EventHandler = this.C_EventHandler;
@@ -172,7 +173,7 @@ namespace STLCompress
             topCompr.S_EventHandler = this.S_EventHandler;
             topCompr.firstTriangleEventHandler = this.firstTriangleEventHandler;
 
-            topDecompr.Run();
+            topDecompr.Run(Array.ConvertAll(clers, s => (int)s), numOfComponents, holes, holeStarts, handles);
 
             int[] V;
             V = topDecompr.getV();

@@ -58,12 +58,14 @@ namespace STLCompress
                 this.handles = handles;
             }
             initTopology();
+            // Every component is started, also a one-triangle component that has no symbols.
+            int components = numOfComponents;
             numOfComponents = 0;
             do
             {
                 startTopologyDecompression();
                 numOfComponents++;
-            } while (lastCLERS < CLERS.Length);
+            } while (numOfComponents < components);
         }
 
         public void Run()
@@ -363,10 +365,6 @@ namespace STLCompress
                     case 3:
                         O[c] = -2;
                         checkHandle(c);
-                        if (!checkHandle(c))
-                        {
-                            zip(c);
-                        }
                         c = next(c);
                         break;
                     case 4:
@@ -429,7 +427,7 @@ namespace STLCompress
                     }
                 }
                 c = prev(c);
-                while (O[c] > 0 && c != other)
+                while (O[c] >= 0 && c != other)
                 {
                     c = prev(O[c]);
                 }

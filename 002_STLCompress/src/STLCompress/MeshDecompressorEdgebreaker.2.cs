@@ -273,8 +273,8 @@ namespace STLCompress {
 
 
         public void Execute() {
-            FileStream f = new FileStream(fileName, FileMode.Open);
-            BinaryReader br = new BinaryReader(f);
+            using FileStream f = new FileStream(fileName, FileMode.Open);
+            using BinaryReader br = new BinaryReader(f);
             // The header order delta, P, Q, then two coded streams must match the writer exactly.
             delta = br.ReadDouble();
             pParameter = br.ReadDouble();
@@ -325,11 +325,8 @@ namespace STLCompress {
                 }
                 angleSums = new double[max];
             }
-            // Automatic P search needs the original mesh in input, so it only works when Input was
-            // set beforehand.
-            if (predictionFlavour1 == predictionFlavour.KnownAngles && autoPQ) {
-                pParameter = findP(input, testCount);
-            }
+            // P and Q are the ones read above, as the encoder chose them; no original mesh is
+            // at hand here to search them on.
 
 
             // Weight cache is reset each run, since cached entries depend on the valences of this

@@ -308,14 +308,14 @@ namespace STLCompress {
             prediction = GetPrediction(v0, v1, v2, v3);
             // data is what was written on output
             Point3D inerror = new Point3D(-1000, 0, 0);
-            // The check covers only the first of the three values read.
-            if (datapos < data.Length) {
+            // All three values read must be there.
+            if (datapos + 2 < data.Length) {
                 inerror = new Point3D(
                             quantizer.Restore(data[datapos]),
                             quantizer.Restore(data[datapos + 1]),
                             quantizer.Restore(data[datapos + 2]));
             } else {
-                Console.WriteLine("Serious Error");
+                throw new InvalidDataException("Residual data ended before all vertices were decoded.");
             }
             datapos += 3;
             //decode vertex

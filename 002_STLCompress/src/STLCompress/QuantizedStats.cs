@@ -91,7 +91,8 @@ namespace STLCompress
         #endregion
         /// <summary>
         /// Picks the start state from the low count bits of index. With count 3 and index 5, one
-        /// zero gives b0 = 2·1024/5 = 409. The state never passes 12.
+        /// zero gives b0 = 2·1024/5 = 409, and it starts at the first state whose P0 is not above
+        /// b0.
         /// </summary>
         public QuantizedStats(int index,int count)
         {
@@ -111,7 +112,7 @@ namespace STLCompress
             b0 = (b0 * 1024) / (count +2);
             b1 = (b1 * 1024) / (count + 2);
             internalState = 0;
-            while (((internalState < 12)
+            while (((internalState < 126)
                 && (b0 < p0[internalState])))
             {
                 internalState++;

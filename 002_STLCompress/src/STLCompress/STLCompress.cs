@@ -86,14 +86,14 @@ namespace STLCompress
             FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
             BinaryReader binReader = new BinaryReader(fs);
 
-            // Binary STL layout: an 80-byte header, then a UInt32 triangle count, then 50-byte
-            // records. Each record holds a 12-byte normal, three 12-byte vertices and 2 attribute
-            // bytes. Example: 2 triangles give 80 + 4 + 100 = 184 bytes.
-            binReader.BaseStream.Position = 80;
-            numberOfCells = (int)binReader.ReadUInt32();
-
             try
             {
+                // Binary STL layout: an 80-byte header, then a UInt32 triangle count, then 50-byte
+                // records. Each record holds a 12-byte normal, three 12-byte vertices and 2
+                // attribute bytes. Example: 2 triangles give 80 + 4 + 100 = 184 bytes.
+                binReader.BaseStream.Position = 80;
+                numberOfCells = (int)binReader.ReadUInt32();
+
                 for (int cellsCounter = 0; cellsCounter < numberOfCells; cellsCounter++)
                 {
                     ReadTriangleNormal(binReader);
@@ -156,10 +156,9 @@ namespace STLCompress
 
             Triangle T = new Triangle(0, 0, 0);
 
-            // The first triangle's corners are added with Add and are not looked up first. If two
-            // of its corners are equal, Add throws on the duplicate key, and the caller reports
-            // this as an input error.
-            if (numberOfVertices == 0)
+            // The first triangle's corners are added with Add and are not looked up first, unless
+            // two of them are equal; then the lookups below number them.
+            if (numberOfVertices == 0 && !vertex1.Equals(vertex2) && !vertex1.Equals(vertex3) && !vertex2.Equals(vertex3))
             {
                 // first vertex
                 verticesHash.Add(vertex1, 0);
@@ -291,7 +290,7 @@ namespace STLCompress
 
             streamReader.Close();
             cellNormalsArray.TrimToSize();
-            numberOfCells = cellNormalsArray.Capacity;
+            numberOfCells = cellNormalsArray.Count;
 
             // Every OUTER LOOP block must have a matching FACET NORMAL line, otherwise the file is
             // rejected.
@@ -390,7 +389,7 @@ namespace STLCompress
 
             Triangle T = new Triangle(0, 0, 0);
 
-            if (numberOfVertices == 0)
+            if (numberOfVertices == 0 && !vertex1.Equals(vertex2) && !vertex1.Equals(vertex3) && !vertex2.Equals(vertex3))
             {
                 // first vertex
                 verticesHash.Add(vertex1, 0);

@@ -61,7 +61,10 @@ namespace STLCompress {
 
 					// load input
 					int start = Environment.TickCount;
+					dataSet = null;
 					ReadFile();
+					if (dataSet == null)
+						throw new MveException(this, "No reader for this file format.");
 					int end = Environment.TickCount;
 					Console.WriteLine("File loaded in {0} ms", end - start);
 				} catch (MveException) {
@@ -78,8 +81,7 @@ namespace STLCompress {
 
 					throw new MveException(this, "Fatal error in meshLoader - uncaught System exception.");
 				}
-				// Runs only after a successful read; for types with no reader dataSet stays null
-				// and this throws.
+				// Runs only after a successful read, which has set dataSet.
 				mesh = dataSet.GetMesh();
 			}
 		}
@@ -157,10 +159,14 @@ namespace STLCompress {
         private void ReadStlFile() {
             /* Detect and act depending on ASCII vs. binary. */
             using (StreamReader fileToRead = new StreamReader(nameOfFile)) {
-                // An ASCII STL starts with "solid"; binary files whose header begins with it would
-                // be misread as ASCII.
+                // An ASCII STL starts with "solid"; a binary header may begin with it too, but a
+                // binary file is 84 bytes long plus 50 for each triangle counted at byte 80.
                 string firstline = fileToRead.ReadLine().ToLower();
-                if (firstline.StartsWith("solid")) {
+                Stream file = fileToRead.BaseStream;
+                byte[] count = new byte[4];
+                file.Position = 80;
+                bool binary = file.Length >= 84 && file.Read(count, 0, 4) == 4 && file.Length == 84 + 50L * BitConverter.ToUInt32(count, 0);
+                if (firstline.StartsWith("solid") && !binary) {
                     ReadAsciiStlFile();
                 } else {
                     ReadBinStlFile();
