@@ -77,14 +77,14 @@ namespace STLCompress
             int[] invisTri = topDecompr.getInvisibleTriangles();
             // Triangles added by the topology decoder to close holes are flagged so they are left
             // out of the output.
-            bool[] isInisibles = new bool[V.Length / 3];
+            bool[] isInvisible = new bool[V.Length / 3];
             foreach (int i in invisTri)
-                isInisibles[i] = true;
+                isInvisible[i] = true;
 
             int vert = 0;
             for (int i = 0; i < V.Length/3; i++)
             {
-                if (isInisibles[i]) continue;
+                if (isInvisible[i]) continue;
                 Triangle tri = new Triangle(V[3 * i], V[3 * i + 1], V[3 * i + 2]);
                 tris.Add(tri);
                 if (V[3 * i] > vert)

@@ -18,7 +18,7 @@ namespace STLCompress
             KnownAngles,
             Freelence
         };
-        private predictionFlavour predictionFlavour1;
+        private predictionFlavour flavour;
         private double pParameter = 0.5;
         private double qParameter = 0.5;
         private TriangleMesh result;
@@ -45,8 +45,8 @@ namespace STLCompress
 
         public predictionFlavour PredictionFlavour
         {
-            get { return predictionFlavour1; }
-            set { predictionFlavour1 = value; }
+            get { return flavour; }
+            set { flavour = value; }
         }
         public bool DistributeError
         {
@@ -279,7 +279,7 @@ namespace STLCompress
             }
             // Freelences start at the full valence, and each processed triangle removes one from
             // each of its corners.
-            if (predictionFlavour1 == predictionFlavour.Freelence)
+            if (flavour == predictionFlavour.Freelence)
             {
                 freelences = new int[pNum]; ;
                 for (int i = 0; i < pNum; i++)
@@ -294,7 +294,7 @@ namespace STLCompress
                     this.qParameter = pq[1];
                 }
             }
-            if (predictionFlavour1 == predictionFlavour.KnownAngles && this.autoPQ)
+            if (flavour == predictionFlavour.KnownAngles && this.autoPQ)
             {
                 this.pParameter = this.findP(this.input, this.testCount);
             }
@@ -312,7 +312,7 @@ namespace STLCompress
             ec.OutputStream = ms;
             ec.firstTriangleEventHandler += this.encodeTriangle;
             ec.newVectorEventHandler += new EventHandler(this.predictAndEncode);
-            if (predictionFlavour1 == predictionFlavour.Freelence)
+            if (flavour == predictionFlavour.Freelence)
             {
                 // Every traversed triangle, whatever its symbol, must update freelences and angle
                 // sums, or the remaining-angle estimates go wrong.
@@ -422,7 +422,7 @@ namespace STLCompress
                 points[p2] = this.qrPoint(points[p2]);
                 points[p3] = this.qrPoint(points[p3]);
             }
-            if (predictionFlavour1 == predictionFlavour.Freelence)
+            if (flavour == predictionFlavour.Freelence)
             {
                 freelences[p1]--;
                 freelences[p2]--;
@@ -527,12 +527,12 @@ namespace STLCompress
             double gamma = 2 * Math.PI / v3;
             double delta = 2 * Math.PI / v4;
             // The estimated angles are scaled so each triangle's three angles sum to pi. With
-            // valences 6, 6, 6, each angle is 2*pi/6 and alpyas = pi/3.
-            double alpyas = beta * Math.PI / (alpha + beta + gamma);
-            double gammyas = gamma * Math.PI / (alpha + beta + gamma);
-            double bedyas = beta * Math.PI / (beta + gamma + delta);
-            double gyasDel = gamma * Math.PI / (beta + gamma + delta);
-            double[] ret = weightsFromAngles(alpyas, gammyas, bedyas, gyasDel);
+            // valences 6, 6, 6, each angle is 2*pi/6 and pAlpha = pi/3.
+            double pAlpha = beta * Math.PI / (alpha + beta + gamma);
+            double pBeta = gamma * Math.PI / (alpha + beta + gamma);
+            double qDelta = beta * Math.PI / (beta + gamma + delta);
+            double qBeta = gamma * Math.PI / (beta + gamma + delta);
+            double[] ret = weightsFromAngles(pAlpha, pBeta, qDelta, qBeta);
             return ret;
         }
 
@@ -554,20 +554,20 @@ namespace STLCompress
             double beta = (2 * Math.PI - this.angleSums[v2]) / this.freelences[v2];
             double gamma = (2 * Math.PI - this.angleSums[v3]) / this.freelences[v3];
             double delta = 2 * Math.PI / this.valences[v2];
-            double epsylon = 2 * Math.PI / this.valences[v3];
+            double epsilon = 2 * Math.PI / this.valences[v3];
             double phi = 2 * Math.PI / this.valences[v4];
-            double alphay = delta * Math.PI / (alpha + delta + epsylon);
-            double gammy = epsylon * Math.PI / (alpha + delta + epsylon);
+            double pAlpha = delta * Math.PI / (alpha + delta + epsilon);
+            double pBeta = epsilon * Math.PI / (alpha + delta + epsilon);
             double[] oldAngles = this.getAngles(v2, v3, v1);
-            double betay = beta * Math.PI / (beta + gamma + phi);
-            double galmy = gamma * Math.PI / (beta + gamma + phi);
-            double dely = delta * Math.PI / (delta + epsylon + phi);
-            double epsy = epsylon * Math.PI / (delta + epsylon + phi);
+            double qAlpha = beta * Math.PI / (beta + gamma + phi);
+            double qGamma = gamma * Math.PI / (beta + gamma + phi);
+            double qDelta = delta * Math.PI / (delta + epsilon + phi);
+            double qBeta = epsilon * Math.PI / (delta + epsilon + phi);
             // p blends measured angles of the known triangle with valence estimates, and q does
             // the same for the triangle being predicted. 0 means valence only and 1 means measured
             // or remaining angles only.
-            double[] ret = weightsFromAngles(oldAngles[0] * p + (1 - p) * alphay, oldAngles[1] * p + (1 - p) * gammy
-                , betay * q + (1 - q) * dely, galmy * q + (1 - q) * epsy);
+            double[] ret = weightsFromAngles(oldAngles[0] * p + (1 - p) * pAlpha, oldAngles[1] * p + (1 - p) * pBeta
+                , qAlpha * q + (1 - q) * qDelta, qGamma * q + (1 - q) * qBeta);
             return ret;
         }
 
@@ -671,7 +671,7 @@ namespace STLCompress
             // The vertex is overwritten with prediction plus restored residual, so every later
             // prediction uses the same values the decoder will have rather than the exact input.
             points[p4] = pred + new Point3D(quantizer.Restore(k), quantizer.Restore(k2), quantizer.Restore(k3));
-            if (predictionFlavour1 == predictionFlavour.Freelence)
+            if (flavour == predictionFlavour.Freelence)
             {
                 double[] angles = this.getAngles(p2, p3, p4);
                 this.angleSums[p2] += angles[0];
@@ -681,7 +681,7 @@ namespace STLCompress
                 this.freelences[p3]--;
                 this.freelences[p4]--;
             }
-            if (makeLog && predictionFlavour1 == predictionFlavour.Freelence)
+            if (makeLog && flavour == predictionFlavour.Freelence)
             {
                 logstream.WriteLine((this.step) + " f " + freelences[p2] + " " + freelences[p3] + " " + freelences[p4]);
             }
@@ -698,7 +698,7 @@ namespace STLCompress
         {
             Point3D pred = new Point3D(0, 0, 0);
             double[] ws = null;
-            switch (predictionFlavour1)
+            switch (flavour)
             {
                 case predictionFlavour.Paralellogram:
                     pred = this.points[v3] + this.points[v2] - this.points[v1];
@@ -764,15 +764,15 @@ namespace STLCompress
             double beta = 2 * Math.PI / v2;
             double gamma = 2 * Math.PI / v3;
             double delta = 2 * Math.PI / v4;
-            double gvk = AcosHelper.acos(dp);
-            double fgk = AcosHelper.acos(dp2);
-            double alpyas = beta * Math.PI / (alpha + beta + gamma);
-            double gammyas = gamma * Math.PI / (alpha + beta + gamma);
-            double bedyas = beta * Math.PI / (beta + gamma + delta);
-            double gyasDel = gamma * Math.PI / (beta + gamma + delta);
+            double measuredAlpha = AcosHelper.acos(dp);
+            double measuredBeta = AcosHelper.acos(dp2);
+            double pAlpha = beta * Math.PI / (alpha + beta + gamma);
+            double pBeta = gamma * Math.PI / (alpha + beta + gamma);
+            double qDelta = beta * Math.PI / (beta + gamma + delta);
+            double qBeta = gamma * Math.PI / (beta + gamma + delta);
             // Only the angles of the known triangle are blended with measured values. The
             // predicted triangle's angles come from valences alone.
-            double[] ret = weightsFromAngles(gvk * p + (1 - p) * alpyas, fgk * p + (1 - p) * gammyas, bedyas, gyasDel);
+            double[] ret = weightsFromAngles(measuredAlpha * p + (1 - p) * pAlpha, measuredBeta * p + (1 - p) * pBeta, qDelta, qBeta);
             return ret;
         }
 

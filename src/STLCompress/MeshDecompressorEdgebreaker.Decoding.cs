@@ -318,7 +318,7 @@ namespace STLCompress {
 
             // Freelence state is only allocated for that flavour; other flavours leave freelences
             // and angleSums null.
-            if (predictionFlavour1 == predictionFlavour.Freelence) {
+            if (flavour == predictionFlavour.Freelence) {
                 freelences = new int[max];
                 for (int i = 0; i < max; i++) {
                     freelences[i] = valences[i];
@@ -338,23 +338,23 @@ namespace STLCompress {
             }
             // The compressor re-traverses the decoded connectivity so vertices are visited in the
             // same order as when encoding, and the handlers restore positions in that order.
-            EdgebreakerCompressor gb = new EdgebreakerCompressor();
-            gb.firstTriangleEventHandler += encodeTriangle;
-            gb.newVectorEventHandler += predictAndEncode;
+            EdgebreakerCompressor ec = new EdgebreakerCompressor();
+            ec.firstTriangleEventHandler += decodeTriangle;
+            ec.newVectorEventHandler += predictAndDecode;
             // Extra triangle events keep the angle sums in step with the encoder; the handlers
             // must be attached before Run.
-            if (predictionFlavour1 == predictionFlavour.Freelence) {
-                gb.R_EventHandler += triangle;
-                gb.L_EventHandler += triangle;
-                gb.E_EventHandler += triangle;
-                gb.S_EventHandler += triangle;
+            if (flavour == predictionFlavour.Freelence) {
+                ec.R_EventHandler += triangle;
+                ec.L_EventHandler += triangle;
+                ec.E_EventHandler += triangle;
+                ec.S_EventHandler += triangle;
             }
 
 
             // decode coordinates
 
 
-            gb.Run(res0, points.Length);
+            ec.Run(res0, points.Length);
 
 
             if (makeLog) {
@@ -441,7 +441,7 @@ namespace STLCompress {
         /// Restores the first triangle directly from three stored corrections, without any
         /// prediction.
         /// </summary>
-        void encodeTriangle(object source, EventArgs args) {
+        void decodeTriangle(object source, EventArgs args) {
             int a, b, c;
             TopologyEventData etd = (TopologyEventData)args;
             {
@@ -481,7 +481,7 @@ namespace STLCompress {
 
             // The first triangle's corners become known, so each vertex loses one free corner and
             // gains its angle.
-            if (predictionFlavour1 == predictionFlavour.Freelence) {
+            if (flavour == predictionFlavour.Freelence) {
                 freelences[a]--;
                 freelences[b]--;
                 freelences[c]--;

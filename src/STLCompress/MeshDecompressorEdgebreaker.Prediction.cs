@@ -288,7 +288,7 @@ namespace STLCompress {
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="args"></param>
-        void predictAndEncode(object sender, EventArgs args) {
+        void predictAndDecode(object sender, EventArgs args) {
 
             int v0, v1, v2, v3;
             TopologyEventData e = (TopologyEventData)args;
@@ -322,7 +322,7 @@ namespace STLCompress {
             points[v3] = prediction + inerror;
 
             // After v3 is placed, the new triangle's angles are recorded as known.
-            if (predictionFlavour1 == predictionFlavour.Freelence) {
+            if (flavour == predictionFlavour.Freelence) {
                 double[] ret = getAngles(v1, v2, v3);
                 angleSums[v1] += ret[0];
 
@@ -357,7 +357,7 @@ namespace STLCompress {
         private Point3D GetPrediction(int v1, int v2, int v3, int v4) {
             Point3D retVal = new Point3D(0, 0, 0);
             double[] we = null;
-            switch (predictionFlavour1) {
+            switch (flavour) {
                 case predictionFlavour.Paralellogram:
                     // Parallelogram rule: reflects v1 across the edge v2-v3, e.g. points 0,
                     // (1,0,0) and (0,1,0) give (1,1,0).
@@ -439,8 +439,8 @@ namespace STLCompress {
             double av3 = Math.PI * 2 / v4;
 
 
-            double ida = AcosHelper.acos(dot);
-            double idd = AcosHelper.acos(dotd);
+            double measuredAlpha = AcosHelper.acos(dot);
+            double measuredBeta = AcosHelper.acos(dotd);
 
             double alpha = av1 * Math.PI / (av0 + av1 + av2);
             double beta = av2 * Math.PI / (av0 + av1 + av2);
@@ -449,7 +449,7 @@ namespace STLCompress {
 
             // p blends measured angles with valence estimates: p=0 uses only valences and p=1 only
             // the measured angles.
-            double[] ret = weightsFromAngles(ida * p + (1 - p) * alpha, idd * p + (1 - p) * beta, gama, epsilon);
+            double[] ret = weightsFromAngles(measuredAlpha * p + (1 - p) * alpha, measuredBeta * p + (1 - p) * beta, gama, epsilon);
             return ret;
         }
     }

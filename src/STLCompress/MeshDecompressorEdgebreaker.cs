@@ -2,15 +2,15 @@ namespace STLCompress {
     public partial class MeshDecompressorEdgebreaker {
         public enum predictionFlavour { Paralellogram, ValenceAngles, KnownAngles, Freelence };
         // Flavour of the decoder.
-        predictionFlavour predictionFlavour1 = predictionFlavour.Paralellogram;
+        predictionFlavour flavour = predictionFlavour.Paralellogram;
         
 
         public MeshDecompressorEdgebreaker.predictionFlavour PredictionFlavour {
             get {
-                return predictionFlavour1;
+                return flavour;
             }
             set {
-                predictionFlavour1 = value;
+                flavour = value;
             }
         }
       

@@ -3,7 +3,7 @@ using System.Text;
 
 namespace STLCompress
 {
-    class Programm
+    class Program
     {
 		static void Main(string[] args)
         {
