@@ -122,20 +122,17 @@ namespace STLCompress
                 binOutStream.Write(handles.Count);
                 foreach (Integer i in this.handles)
                 {
-                    int h = (int)i;
-                    binOutStream.Write(h);
+                    binOutStream.Write(i.Value);
                 }
                 binOutStream.Write(holes.Count);
                 foreach (Integer i in this.holes)
                 {
-                    int h = (int)i;
-                    binOutStream.Write(h);
+                    binOutStream.Write(i.Value);
                 }
                 binOutStream.Write(holeStartingComponents.Count);
                 foreach (Integer i in this.holeStartingComponents)
                 {
-                    int h = (int)i;
-                    binOutStream.Write(h);
+                    binOutStream.Write(i.Value);
                 }
 
                 //copy data stream to arithmetic encoder
@@ -319,7 +316,7 @@ namespace STLCompress
                     // markHole appends sCounter and the perimeter; the pair is popped and replaced
                     // with the case code and the same perimeter.
                     markHole(c2);
-                    holePerimeter = (int)(this.holes.Last.Value);
+                    holePerimeter = this.holes.Last.Value;
                     this.holes.RemoveLast();//save hole perimeter info
                     this.holes.RemoveLast();
 
@@ -336,7 +333,7 @@ namespace STLCompress
                     initFirstTriangle(c2);//notifies poissible new start
 
                     markHole(c2);//determine hole size and mark the border
-                    holePerimeter = (int)(this.holes.Last.Value);
+                    holePerimeter = this.holes.Last.Value;
                     this.holes.RemoveLast();//save hole perimeter info
                     this.holes.RemoveLast();
 
@@ -354,7 +351,7 @@ namespace STLCompress
                             this.holes.AddLast(-7);
                             this.holes.AddLast(holePerimeter);
                             markHole(prev(c2));//move S to other side of the hole
-                            holePerimeter = (int)(this.holes.Last.Value);
+                            holePerimeter = this.holes.Last.Value;
                             this.holes.RemoveLast();//save hole perimeter info
                             this.holes.RemoveLast();
                             this.holes.AddLast(-7);
@@ -415,7 +412,7 @@ namespace STLCompress
                         initFirstTriangle(c2);
                         holeStartingComponents.AddLast(numOfComponents);
                         markHole(next(c2));
-                        holePerimeter = (int)(this.holes.Last.Value);
+                        holePerimeter = this.holes.Last.Value;
                         this.holes.RemoveLast();
                         this.holes.RemoveLast();
                         this.holes.AddLast(-3);
@@ -451,7 +448,7 @@ namespace STLCompress
 
                         compress(O[next(c2)]);//visited bounding triangles at the left
 
-                        holePerimeter = (int)(this.holes.Last.Value);
+                        holePerimeter = this.holes.Last.Value;
                         this.holes.RemoveLast();
                         this.holes.RemoveLast();
                         this.holes.AddLast(-6);
@@ -469,7 +466,7 @@ namespace STLCompress
 
                     //hole bounding - determine perimeter - for right side of the mesh
                     markHole(next(c2));
-                    holePerimeter = (int)(this.holes.Last.Value);
+                    holePerimeter = this.holes.Last.Value;
                     this.holes.RemoveLast();//save hole perimeter info
                     this.holes.RemoveLast();
 
@@ -479,7 +476,7 @@ namespace STLCompress
                         this.holes.AddLast(-8);
                         this.holes.AddLast(holePerimeter);
                         markHole(prev(c2));//move S to other side of the hole
-                        holePerimeter = (int)(this.holes.Last.Value);
+                        holePerimeter = this.holes.Last.Value;
                         this.holes.RemoveLast();//save hole perimeter info
                         this.holes.RemoveLast();
                         this.holes.AddLast(-8);
@@ -962,7 +959,7 @@ namespace STLCompress
             int[] result = new int[visitedTriangles.Count];
             for (int i = 0; i < result.Length; i++)
             {
-                result[i] = (int)visitedTriangles.First.Value;
+                result[i] = visitedTriangles.First.Value;
                 visitedTriangles.RemoveFirst();
             }
             return result;

@@ -281,7 +281,7 @@ namespace STLCompress
             // each of its corners.
             if (flavour == predictionFlavour.Freelence)
             {
-                freelences = new int[pNum]; ;
+                freelences = new int[pNum];
                 for (int i = 0; i < pNum; i++)
                 {
                     freelences[i] = valences[i];
@@ -311,15 +311,15 @@ namespace STLCompress
             var ec = new EdgebreakerCompressor();
             ec.OutputStream = ms;
             ec.firstTriangleEventHandler += this.encodeTriangle;
-            ec.newVectorEventHandler += new EventHandler(this.predictAndEncode);
+            ec.newVectorEventHandler += this.predictAndEncode;
             if (flavour == predictionFlavour.Freelence)
             {
                 // Every traversed triangle, whatever its symbol, must update freelences and angle
                 // sums, or the remaining-angle estimates go wrong.
-                ec.R_EventHandler += new EventHandler(this.triangle);
-                ec.L_EventHandler += new EventHandler(this.triangle);
-                ec.E_EventHandler += new EventHandler(this.triangle);
-                ec.S_EventHandler += new EventHandler(this.triangle);
+                ec.R_EventHandler += this.triangle;
+                ec.L_EventHandler += this.triangle;
+                ec.E_EventHandler += this.triangle;
+                ec.S_EventHandler += this.triangle;
             }
             ec.progressEventHandler += this.OnProgress;
             pcount = 0;
@@ -337,7 +337,7 @@ namespace STLCompress
             // then the residuals, then the connectivity stream. A reader must follow this order.
             var fst = new FileStream(outFileName, FileMode.Create);
             BinaryWriter bw = new BinaryWriter(fst);
-            bw.Write(delta); ;
+            bw.Write(delta);
             bw.Write(pParameter);
             bw.Write(qParameter);
             ms2.Position = 0;
@@ -433,18 +433,18 @@ namespace STLCompress
                 angleSums[p3] += angles[2];
                 if (makeLog)
                 {
-                    logstream.WriteLine((this.step) + " f " + freelences[p1] + " " + freelences[p2] + " " + freelences[p3]);
+                    logstream.WriteLine(step + " f " + freelences[p1] + " " + freelences[p2] + " " + freelences[p3]);
                 }
                 step++;
                 if (makeLog)
                 {
-                    logstream.WriteLine((this.step) + " t " + angles[0].ToString("G17") + " " + angles[1].ToString("G17") + " " + angles[2].ToString("G17"));
+                    logstream.WriteLine(step + " t " + angles[0].ToString("G17") + " " + angles[1].ToString("G17") + " " + angles[2].ToString("G17"));
                 }
                 step++;
             }
             if (makeLog)
             {
-                logstream.WriteLine((this.step) + " nt " + points[p1].X.ToString("G17") + " " + points[p2].X.ToString("G17") + " " + points[p3].X.ToString("G17"));
+                logstream.WriteLine(step + " nt " + points[p1].X.ToString("G17") + " " + points[p2].X.ToString("G17") + " " + points[p3].X.ToString("G17"));
             }
             // step advances whether or not logging is on, so step numbers in the log stay aligned
             // across the handlers.
@@ -461,13 +461,13 @@ namespace STLCompress
             // fixed triple is returned for all three angles.
             if (w < delta * 0.001)
             {
-                return new double[] { 1.0471975511965976, 1.0471975511965976, 1.0471975511965976 };
+                return new double[] { Math.PI / 3, Math.PI / 3, Math.PI / 3 };
             }
             v1 *= 1 / w;
             w = v2.Abs();
             if (w < delta * 0.001)
             {
-                return new double[] { 1.0471975511965976, 1.0471975511965976, 1.0471975511965976 };
+                return new double[] { Math.PI / 3, Math.PI / 3, Math.PI / 3 };
             }
             v2 *= 1 / w;
             angles[0] = this.angle(v1, v2);
@@ -475,7 +475,7 @@ namespace STLCompress
             w = v3.Abs();
             if (w < delta * 0.001)
             {
-                return new double[] { 1.0471975511965976, 1.0471975511965976, 1.0471975511965976 };
+                return new double[] { Math.PI / 3, Math.PI / 3, Math.PI / 3 };
             }
             v3 *= 1 / w;
             // The first edge is reversed so the second angle is measured at p2 between edges that
@@ -609,10 +609,10 @@ namespace STLCompress
         /// </summary>
         private static double[] weightsFromAngles(double alpha, double beta, double gamma, double delta)
         {
-            double cotAl = MeshCompressorEdgebreaker.cot(alpha);
-            double cotBet = MeshCompressorEdgebreaker.cot(beta);
-            double cotGam = MeshCompressorEdgebreaker.cot(gamma);
-            double cotDel = MeshCompressorEdgebreaker.cot(delta);
+            double cotAl = cot(alpha);
+            double cotBet = cot(beta);
+            double cotGam = cot(gamma);
+            double cotDel = cot(delta);
             double w1 = (cotGam + cotAl) / (cotDel + cotGam);
             double w2 = (cotDel + cotBet) / (cotDel + cotGam);
             return new double[] { w2, w1 };
@@ -635,12 +635,12 @@ namespace STLCompress
             this.freelences[p3]--;
             if (makeLog)
             {
-                logstream.WriteLine((this.step) + " f " + freelences[p1] + " " + freelences[p2] + " " + freelences[p3]);
+                logstream.WriteLine(step + " f " + freelences[p1] + " " + freelences[p2] + " " + freelences[p3]);
             }
             step++;
             if (makeLog)
             {
-                logstream.WriteLine((this.step) + " t " + angles[0].ToString("G17") + " " + angles[1].ToString("G17") + " " + angles[2].ToString("G17"));
+                logstream.WriteLine(step + " t " + angles[0].ToString("G17") + " " + angles[1].ToString("G17") + " " + angles[2].ToString("G17"));
             }
             step++;
         }
@@ -653,8 +653,7 @@ namespace STLCompress
             p3 = tpd.RightCornerVertexIndex;
             p4 = tpd.CornerVertexIndex;
             p1 = tpd.OpositeCornerVertexIndex;
-            Point3D pred = default(Point3D);
-            pred = this.GetPrediction(p1, p2, p3, p4);
+            Point3D pred = this.GetPrediction(p1, p2, p3, p4);
             Point3D err = points[p4] - pred;
             int k = quantizer.Quantize(err.X);
             data.Add(k);
@@ -683,12 +682,12 @@ namespace STLCompress
             }
             if (makeLog && flavour == predictionFlavour.Freelence)
             {
-                logstream.WriteLine((this.step) + " f " + freelences[p2] + " " + freelences[p3] + " " + freelences[p4]);
+                logstream.WriteLine(step + " f " + freelences[p2] + " " + freelences[p3] + " " + freelences[p4]);
             }
             step++;
             if (makeLog)
             {
-                logstream.WriteLine((this.step) + " p " + points[p1].X.ToString("G17") + " " + points[p2].X.ToString("G17") + " "
+                logstream.WriteLine(step + " p " + points[p1].X.ToString("G17") + " " + points[p2].X.ToString("G17") + " "
                     + points[p3].X.ToString("G17") + " " + pred.X.ToString("G17"));
             }
             step++;

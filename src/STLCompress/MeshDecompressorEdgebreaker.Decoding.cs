@@ -285,8 +285,6 @@ namespace STLCompress {
             ftdata = ArithCoder.decode(f);
             data = ArithCoder.decode(f);
 
-            long tam = f.Position;
-
             EdgebreakerDecompressor eb = new EdgebreakerDecompressor();
             eb.InputStream = f;
 

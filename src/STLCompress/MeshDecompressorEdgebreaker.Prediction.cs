@@ -127,9 +127,7 @@ namespace STLCompress {
             double gamma = av1 * Math.PI / (av1 + av2 + av3);
             double delta = av2 * Math.PI / (av1 + av2 + av3);
 
-            double[] returnDOuble = weightsFromAngles(alpha, beta, gamma, delta);
-
-            return returnDOuble;
+            return weightsFromAngles(alpha, beta, gamma, delta);
         }
         /// <summary>
         /// Weights which satisfy the opposite angle aproach
@@ -301,11 +299,9 @@ namespace STLCompress {
 
 
             }
-            Point3D prediction;
-            prediction = new Point3D();
             // The prediction uses only vertices already restored, which is why traversal order
             // matters.
-            prediction = GetPrediction(v0, v1, v2, v3);
+            Point3D prediction = GetPrediction(v0, v1, v2, v3);
             // data is what was written on output
             Point3D inerror = new Point3D(-1000, 0, 0);
             // All three values read must be there.

@@ -25,8 +25,6 @@ namespace STLCompress
             double r = Math.Pow(.0375, 1 / 63.0);
             p0[63] = 512;
             p1[63] = 512;
-            p1[63] = 512;
-            p0[63] = 512;
             trans0[63] = 63 - 1;
             trans1[63] = 63 + 1;
             for (int i = 1; i < 64; i++)
