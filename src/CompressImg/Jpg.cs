@@ -156,7 +156,6 @@ namespace CompressImg
         public void Save(string inputPath, string outputPath)
         {
             // Resizes to whatever size the shared Img computed last and saves at quality 100.
-            string dir = Directory.GetCurrentDirectory();
             using (Image image = Image.Load(inputPath))
             {
                 //调整缩略图

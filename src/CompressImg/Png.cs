@@ -19,7 +19,6 @@ namespace CompressImg
         //仅大小
         public void Save(Jpg jpg, string inputPath, string outputPath)
         {
-            string dir = Directory.GetCurrentDirectory();
             using (Image image = Image.Load(jpg.pic))
             {
                 //调整缩略图

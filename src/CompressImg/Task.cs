@@ -265,7 +265,7 @@ namespace CompressImg
             // and nothing is written.
             if (filelist.Count == 0)
             {
-                DialogResult dr = MessageBox.Show("空文件夹", "提示",
+                MessageBox.Show("空文件夹", "提示",
                      MessageBoxButtons.YesNo,
                      MessageBoxIcon.Information,
                      MessageBoxDefaultButton.Button1,
@@ -683,7 +683,7 @@ namespace CompressImg
                 {
                     // With namenum 7, num 3, beforeadd '0' and extension ".png" this gives
                     // "007.png".
-                    newFileName = (namenum).ToString().PadLeft(num, beforeadd)
+                    newFileName = namenum.ToString().PadLeft(num, beforeadd)
                        + toext;
                     // namenum starts at start and is not reset by run, so numbering carries on
                     // across runs of the same Task.
@@ -709,7 +709,7 @@ namespace CompressImg
             toPath = toPath.Replace(filename, "");
             // CreateDirectory does nothing when the folder already exists, so this is safe to
             // repeat for every file.
-            DirectoryInfo createDir = System.IO.Directory.CreateDirectory(toPath);
+            Directory.CreateDirectory(toPath);
             toPath = toPath + newFileName;
             saveResult.ext = toext.ToLower();
             saveResult.filename = toPath;

@@ -29,8 +29,6 @@ namespace CompressImg
 
         public void Save(Jpg jpg, string inputPath, string outputPath)
         {
-            string curDir = Directory.GetCurrentDirectory();
-
             // Reads from jpg.pic, not inputPath; inputPath only reaches img.getCacheInfo.
             using (var image = Image.Load(jpg.pic))
             {

@@ -32,8 +32,6 @@ namespace CompressImg
         /// </summary>
         public void Save(Jpg jpg,string inputPath, string outputPath)
         {
-            string curDir = Directory.GetCurrentDirectory();
-
             using (var image = Image.Load(jpg.pic))
             {
                 Image dataimage = img.getCacheInfo(image, inputPath);
