@@ -289,28 +289,28 @@ namespace STLCompress {
             eb.InputStream = f;
 
             // Connectivity is read from the rest of the same stream after both coded arrays.
-            Triangle[] res0 = eb.Run(false);
+            Triangle[] decodedTriangles = eb.Run(false);
             // Point count is inferred as the highest vertex index plus one, e.g. indices up to 41
             // give 42 points.
             int max = 0;
-            for (int i = 0; i < res0.Length; i++) {
+            for (int i = 0; i < decodedTriangles.Length; i++) {
                 {
-                    if (res0[i].V1 > max)
-                        max = res0[i].V1;
-                    if (res0[i].V2 > max)
-                        max = res0[i].V2;
-                    if (res0[i].V3 > max)
-                        max = res0[i].V3;
+                    if (decodedTriangles[i].V1 > max)
+                        max = decodedTriangles[i].V1;
+                    if (decodedTriangles[i].V2 > max)
+                        max = decodedTriangles[i].V2;
+                    if (decodedTriangles[i].V3 > max)
+                        max = decodedTriangles[i].V3;
                 }
 
             }
             max++;
             points = new Point3D[max];
             valences = new int[points.Length];
-            foreach (Triangle tring in res0) {
-                valences[tring.V1]++;
-                valences[tring.V2]++;
-                valences[tring.V3]++;
+            foreach (Triangle t in decodedTriangles) {
+                valences[t.V1]++;
+                valences[t.V2]++;
+                valences[t.V3]++;
             }
 
 
@@ -352,7 +352,7 @@ namespace STLCompress {
             // decode coordinates
 
 
-            ec.Run(res0, points.Length);
+            ec.Run(decodedTriangles, points.Length);
 
 
             if (makeLog) {
@@ -363,7 +363,7 @@ namespace STLCompress {
 
             result = new TriangleMesh();
             result.Points = points;
-            result.Triangles = res0;
+            result.Triangles = decodedTriangles;
         }
 
         /// <summary>
